@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
 
