@@ -49,13 +49,14 @@ namespace System.Windows
                 foreach (var item in name.Length > 1 ? child.Elements() : new[] { child })
                 {
                     var value = property.GetValue(element, null);
+                    var loaded = Load(item, null, root);
                     var key = item.Attribute(x + "Key");
                     if (key != null)
-                        ((IDictionary)value)[key.Value] = Load(item, null, root);
+                        ((IDictionary)value)[key.Value] = loaded;
                     else if (value is IList)
-                        ((IList)value).Add(Load(item, null, root));
+                        ((IList)value).Add(loaded);
                     else
-                        property.SetValue(element, Load(item, null, root), null);
+                        property.SetValue(element, loaded, null);
                 }
             }
             return element;
