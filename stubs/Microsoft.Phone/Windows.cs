@@ -81,7 +81,6 @@ namespace System.Windows
                 var application = Application.Current.Resources;
                 return ContainsKey(key) ? base[key] : this != application ? application[key] : theme[key];
             }
-            set { base[key] = value; }
         }
     }
 
