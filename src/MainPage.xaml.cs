@@ -31,19 +31,19 @@ namespace EasyTimer
             this.DataContext = DataSource;
             this.InitializeComponent();
 
-            var slowAnimation = new System.Windows.Media.Animation.DoubleAnimation();
-            slowAnimation.From = 0;
-            slowAnimation.To = 359;
-            slowAnimation.Duration = TimeSpan.FromMinutes(.3);
-            slowAnimation.RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever;
-            BeginAnimation(slowAnimation, line1.RenderTransform, RotateTransform.AngleProperty);
-
             var fastAnimation = new System.Windows.Media.Animation.DoubleAnimation();
             fastAnimation.From = 0;
             fastAnimation.To = 359;
-            fastAnimation.Duration = TimeSpan.FromMinutes(1);
+            fastAnimation.Duration = TimeSpan.FromMinutes(.3);
             fastAnimation.RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever;
-            BeginAnimation(fastAnimation, line2.RenderTransform, RotateTransform.AngleProperty);
+            BeginAnimation(fastAnimation, line1.RenderTransform, RotateTransform.AngleProperty);
+
+            var slowAnimation = new System.Windows.Media.Animation.DoubleAnimation();
+            slowAnimation.From = 0;
+            slowAnimation.To = 359;
+            slowAnimation.Duration = TimeSpan.FromMinutes(1);
+            slowAnimation.RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever;
+            BeginAnimation(slowAnimation, line2.RenderTransform, RotateTransform.AngleProperty);
 
             timer.Tick += timer_Tick;
         }
